@@ -58,9 +58,9 @@ public abstract class HostTest : IDisposable
     /// <summary>
     /// The saved game of a player who left it on this level.
     /// </summary>
-    protected void Save(int level, int score, int tries)
+    protected void Save(int level, int score, int tries, int bestScore = 0)
     {
-        PlayerProgress progress = new PlayerProgress { currentLevel = level, currentScore = score, totalTryCount = tries, isGameActive = true };
+        PlayerProgress progress = new PlayerProgress { currentLevel = level, currentScore = score, totalTryCount = tries, totalHighScore = bestScore, isGameActive = true };
         File.WriteAllText(Path.Combine(dataPath, "data.json"), JsonUtility.ToJson(progress));
     }
 
