@@ -121,7 +121,7 @@ public class GameLogic : MonoBehaviour
             contentTitle: "Can you beat my record?",
             contentDescription: "I did amazing job solving that sound puzzle! I scored " + levelScore.ToString() + "!!!",
             photoURL: new Uri("http://www.garneren.com/matchsounds/img/facebook_share.png"),
-            callback: null);
+            callback: OnShare);
 
         
     }
