@@ -1,9 +1,10 @@
 /// <summary>
-/// Placeholder for the store review request; RequestReview currently does nothing.
+/// Asks the platform for the store's review dialog.
 /// </summary>
 public class NativeReviewRequest
 {
 public static void RequestReview()
 {
+UnityEngine.iOS.Device.RequestStoreReview();
 }
 }
