@@ -576,9 +576,10 @@ namespace UnityEngine
             {
                 Call(behaviour, "Update");
             }
-            foreach (Coroutine coroutine in coroutines.ToList())
+            foreach (Coroutine coroutine in coroutines.Where(c => c.frame < frameCount && time >= c.wakeTime).ToList())
             {
-                if (coroutine.frame < frameCount && time >= coroutine.wakeTime && coroutines.Remove(coroutine) && IsLive(coroutine.owner.gameObject))
+                coroutines.Remove(coroutine);
+                if (IsLive(coroutine.owner.gameObject))
                 {
                     Resume(coroutine);
                 }
