@@ -34,20 +34,17 @@ namespace UnityEngine
 
         public static void Destroy(Object obj)
         {
-            if (obj is GameObject gameObject)
-            {
-                gameObject.transform.Detach();
-                FrameLoop.kept.Remove(gameObject);
-            }
-            else if (obj is Component component)
-            {
-                component.gameObject.components.Remove(component);
-            }
+            GameObject gameObject = (GameObject)obj;
+            gameObject.transform.Detach();
+            FrameLoop.kept.Remove(gameObject);
         }
 
+        /// <summary>
+        /// The object is kept when a scene is loaded.
+        /// </summary>
         public static void DontDestroyOnLoad(Object target)
         {
-            GameObject gameObject = target as GameObject ?? ((Component)target).gameObject;
+            GameObject gameObject = (GameObject)target;
             if (FrameLoop.roots.Remove(gameObject))
             {
                 FrameLoop.kept.Add(gameObject);
@@ -88,10 +85,9 @@ namespace UnityEngine
         /// <summary>
         /// Runs the first step at once; the rest is resumed by the frame loop.
         /// </summary>
-        public object StartCoroutine(IEnumerator routine)
+        public void StartCoroutine(IEnumerator routine)
         {
             FrameLoop.Resume(new FrameLoop.Coroutine { owner = this, routine = routine });
-            return routine;
         }
     }
 
