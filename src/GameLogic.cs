@@ -243,11 +243,13 @@ public class GameLogic : MonoBehaviour
                             where e.wasSolved == true
                             select e).Count();
                         
-        // The level is complete when every tile in soundBank is solved. The extra 5 tries are
-        // added before EndRound, so the saved try count includes them.
+        // The level is complete when every tile in soundBank is solved. The extra 5 tries, and on
+        // the final level the unused-energy bonus, are added before EndRound, so they are saved.
         if (SolvedAmount == TilesToGenerate)
         {
             TryAmountValue = TryAmountValue + 5;
+            if (CurrentLevel == 60)
+                AddUnusedEnergyToScore();
             
             dataController.EndRound(CurrentLevel, levelScore, playerScoreValue, TryAmountValue);
             // The final level ends the game as a win and does not advance.
@@ -326,10 +328,6 @@ public class GameLogic : MonoBehaviour
     void SetupEndGameWinPanel()
     {
         Text[] AllTexts = panelGameOverWin.GetComponentsInChildren<Text>();
-
-        // The unused-energy bonus is added before the score texts are filled, so the panel shows
-        // the final total.
-        AddUnusedEnergyToScore();
 
         foreach (Text ScoreText in AllTexts)
         {
@@ -735,6 +733,10 @@ public class GameLogic : MonoBehaviour
 
         var clickedBtnObject = GameObject.Find(ButtonName);
 
+        // A solved tile, the bonus tile too, takes no more taps.
+        if (buttonObject != null && buttonObject.wasSolved)
+            return;
+
         // A bonus tile plays no sound. It grants its score and tries immediately and counts as
         // solved toward level completion.
         if(buttonObject != null && buttonObject.isBonusScore)
@@ -1114,9 +1116,8 @@ public class GameLogic : MonoBehaviour
     {
         GameObject copy = Instantiate(scoreLabelPrefab, new Vector3(0f, 0f, 0f), Quaternion.identity);
         copy.GetComponent<Text>().text = ScoreToShow;
-        // The label always goes under the 9-tile panel, whichever grid is active, and it is
-        // destroyed after 0.3 seconds.
-        copy.transform.SetParent(parentPanel.transform, false);
+        // The label goes under the active grid's panel, and it is destroyed after 0.3 seconds.
+        copy.transform.SetParent(currentParentPanel.transform, false);
 
         yield return new WaitForSeconds(0.3f);
         Destroy(copy);

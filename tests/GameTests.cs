@@ -40,6 +40,14 @@ public class GameTests : HostTest
         Assert.Equal("Bonus Score!", TextOf("ProgressMessageText"));
         Assert.Equal(11 + bonus.BonusScoreValue, Game.playerScoreValue);
         Assert.Equal(19 + bonus.BonusTriesValue, Game.TryAmountValue);
+
+        // Solved tiles, the bonus tile among them, take no more taps.
+        Tap(bonus.TileGameObjectName);
+        Tap(groups[0][0]);
+        Tap(groups[0][1]);
+        Assert.All(groups[0], tile => Assert.Equal("Button_Done", StateOf(tile)));
+        Assert.Equal(11 + bonus.BonusScoreValue, Game.playerScoreValue);
+        Assert.Equal(19 + bonus.BonusTriesValue, Game.TryAmountValue);
     }
 
     [Theory]
