@@ -82,12 +82,12 @@ public class DataController : MonoBehaviour
 
     public int GetLevelHighScore()
     {
-        return playerProgress.GetHigherstScoreForThisLevel();
+        return playerProgress.GetHighestScoreForThisLevel();
     }
 
     public int GetPreviousLevelHighScore()
     {
-        return playerProgress.GetHigherstScoreForPreviousLevel();
+        return playerProgress.GetHighestScoreForPreviousLevel();
     }
 
     /// <summary>

@@ -62,10 +62,10 @@ public class FacebookManager : MonoBehaviour
         if (FB.IsLoggedIn)
         {
             FB.Mobile.RefreshCurrentAccessToken();
-            var result = AccessToken.CurrentAccessToken;
+            var accessToken = AccessToken.CurrentAccessToken;
             facebookButton.SetActive(false);
             facebookLabel.SetActive(false);
-            PlayerPrefs.SetString("facebookUserId", result.UserId);
+            PlayerPrefs.SetString("facebookUserId", accessToken.UserId);
 
             // The greeting label is shown later by GetFacebookData when the Graph response
             // arrives.

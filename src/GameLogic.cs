@@ -84,7 +84,7 @@ public class GameLogic : MonoBehaviour
 
         // The sign-in gift is added every time the scene starts while the player is still on level
         // 1.
-        if (CurrentLevel == 1 && isUserLoggedIN())
+        if (CurrentLevel == 1 && isUserLoggedIn())
         {
             //give the player some tries for signing in.... no pain no gain.
             TryAmountValue += 10;
@@ -142,7 +142,7 @@ public class GameLogic : MonoBehaviour
         }
     }
     
-    bool isUserLoggedIN()
+    bool isUserLoggedIn()
     {
         // PlayerPrefs.GetString returns an empty string when the key is missing, so no stored id
         // counts as not signed in.
@@ -456,13 +456,13 @@ public class GameLogic : MonoBehaviour
             Debug.Log("Video completed - Offer a reward to the player");
 
             //give the player thier reward
-            int ponusTryAmount = GetPonusTryAmountBasedOnLevel();
-            TryAmountValue = TryAmountValue + ponusTryAmount;
+            int bonusTryAmount = GetBonusTryAmountBasedOnLevel();
+            TryAmountValue = TryAmountValue + bonusTryAmount;
             // The new try count is saved right away, so the reward persists even if the player
             // leaves before resuming.
             dataController.ResumeGame(TryAmountValue);
             //show a nice panel to emphasize that they got thier job done.
-            ShowBonusPointPanel(ponusTryAmount);
+            ShowBonusPointPanel(bonusTryAmount);
         }
         else if (result == ShowResult.Skipped)
         {
@@ -479,7 +479,7 @@ public class GameLogic : MonoBehaviour
     }
 
 
-    int GetPonusTryAmountBasedOnLevel()
+    int GetBonusTryAmountBasedOnLevel()
     {
         int returnValue = 0;
         if (CurrentLevel <= 5)
@@ -624,17 +624,17 @@ public class GameLogic : MonoBehaviour
         for (int g = 0; g < groupCount; g++)
         {
             Random rnd2 = new Random();
-            int selecteRSoundFromGroup = GetRandomSoundNameForLevel();
+            int selectedSoundFromGroup = GetRandomSoundNameForLevel();
 
             // Each group needs its own sound, otherwise two groups could match each other. This
             // loop only ends if the range from GetRandomSoundNameForLevel holds at least
             // groupCount distinct values.
-            while (selectedSoundNumbers.Contains(selecteRSoundFromGroup))
+            while (selectedSoundNumbers.Contains(selectedSoundFromGroup))
             {
                 //re roll-....
-                selecteRSoundFromGroup = GetRandomSoundNameForLevel();
+                selectedSoundFromGroup = GetRandomSoundNameForLevel();
             }
-            selectedSoundNumbers.Add(selecteRSoundFromGroup);
+            selectedSoundNumbers.Add(selectedSoundFromGroup);
 
             Random rndGroup = new Random();
             
@@ -661,7 +661,7 @@ public class GameLogic : MonoBehaviour
                 newObj.TileIdNumber = tileToSet;
                 // The sound number is used as a file name under Resources/Sounds when the tile is
                 // tapped.
-                newObj.SoundObjectName = selecteRSoundFromGroup.ToString();
+                newObj.SoundObjectName = selectedSoundFromGroup.ToString();
                 soundBank.Add(newObj);
                 
                 FilledUpTiles.Add(tileToSet);
@@ -746,7 +746,7 @@ public class GameLogic : MonoBehaviour
             TryAmountValue += buttonObject.BonusTriesValue;
             buttonObject.wasSolved = true;
 
-            StartCoroutine(ShotScoreLableObject(buttonObject.BonusScoreValue.ToString()));
+            StartCoroutine(ShowScoreLabelObject(buttonObject.BonusScoreValue.ToString()));
 
             Animator animButton = clickedBtnObject.GetComponent<Animator>();
             animButton.CrossFade("Button_Done", 0.05f, 0, 0.05f);
@@ -764,10 +764,10 @@ public class GameLogic : MonoBehaviour
 
             // The Image reference is stored on the first tap, because later match and reset steps
             // animate the tile through this reference rather than by name.
-            if (buttonObject.buttonGameObject == null)
+            if (buttonObject.buttonImage == null)
             {
                 //set a ref so we can clear the buttons later...
-                buttonObject.buttonGameObject = clickedBtnObject.GetComponent<Image>();
+                buttonObject.buttonImage = clickedBtnObject.GetComponent<Image>();
             }
             
             //here we need to know how many tiles should simulateniously by selected
@@ -833,10 +833,10 @@ public class GameLogic : MonoBehaviour
                     //handle correct tile movement
                     if (requiredSelection == 2)
                     {
-                        Animator animButton = CheckingAgainst.buttonGameObject.GetComponent<Animator>();
+                        Animator animButton = CheckingAgainst.buttonImage.GetComponent<Animator>();
                         animButton.CrossFade("Button_Done", 0.05f, 0, 0.05f);
 
-                        Animator animButton2 = buttonObject.buttonGameObject.GetComponent<Animator>();
+                        Animator animButton2 = buttonObject.buttonImage.GetComponent<Animator>();
                         animButton2.CrossFade("Button_Done", 0.05f, 0, 0.05f);
 
                         buttonObject.wasSolved = true;
@@ -854,10 +854,10 @@ public class GameLogic : MonoBehaviour
                         // which completes the group.
                         if (onSelectionCheck == 1)
                         {
-                            Animator animButton = CheckingAgainst.buttonGameObject.GetComponent<Animator>();
+                            Animator animButton = CheckingAgainst.buttonImage.GetComponent<Animator>();
                             animButton.CrossFade("Button_Selected", 0.05f, 0, 0.05f);
 
-                            Animator animButton2 = buttonObject.buttonGameObject.GetComponent<Animator>();
+                            Animator animButton2 = buttonObject.buttonImage.GetComponent<Animator>();
                             animButton2.CrossFade("Button_Selected", 0.05f, 0, 0.05f);
 
                             pressedTiles.Add(buttonObject);
@@ -868,7 +868,7 @@ public class GameLogic : MonoBehaviour
                             pressedTiles.Add(buttonObject);
                             foreach (var tt in pressedTiles)
                             {
-                                Animator animButton = tt.buttonGameObject.GetComponent<Animator>();
+                                Animator animButton = tt.buttonImage.GetComponent<Animator>();
                                 animButton.CrossFade("Button_Done", 0.05f, 0, 0.05f);
                                 tt.wasSolved = true;
                             }
@@ -889,7 +889,7 @@ public class GameLogic : MonoBehaviour
                             pressedTiles.Add(buttonObject);
                             foreach (var tt in pressedTiles)
                             {
-                                Animator animButton = tt.buttonGameObject.GetComponent<Animator>();
+                                Animator animButton = tt.buttonImage.GetComponent<Animator>();
                                 animButton.CrossFade("Button_Selected", 0.05f, 0, 0.05f);
                             }
                         }
@@ -899,7 +899,7 @@ public class GameLogic : MonoBehaviour
                             pressedTiles.Add(buttonObject);
                             foreach (var tt in pressedTiles)
                             {
-                                Animator animButton = tt.buttonGameObject.GetComponent<Animator>();
+                                Animator animButton = tt.buttonImage.GetComponent<Animator>();
                                 animButton.CrossFade("Button_Done", 0.05f, 0, 0.05f);
                                 tt.wasSolved = true;
                             }
@@ -920,7 +920,7 @@ public class GameLogic : MonoBehaviour
                             pressedTiles.Add(buttonObject);
                             foreach (var tt in pressedTiles)
                             {
-                                Animator animButton = tt.buttonGameObject.GetComponent<Animator>();
+                                Animator animButton = tt.buttonImage.GetComponent<Animator>();
                                 animButton.CrossFade("Button_Selected", 0.05f, 0, 0.05f);
                             }
                         }
@@ -930,7 +930,7 @@ public class GameLogic : MonoBehaviour
                             pressedTiles.Add(buttonObject);
                             foreach (var tt in pressedTiles)
                             {
-                                Animator animButton = tt.buttonGameObject.GetComponent<Animator>();
+                                Animator animButton = tt.buttonImage.GetComponent<Animator>();
                                 animButton.CrossFade("Button_Done", 0.05f, 0, 0.05f);
                                 tt.wasSolved = true;
                             }
@@ -967,12 +967,12 @@ public class GameLogic : MonoBehaviour
             else
             {
                 pressedTiles.Add(buttonObject);
-                Animator anim = buttonObject.buttonGameObject.GetComponent<Animator>();
+                Animator anim = buttonObject.buttonImage.GetComponent<Animator>();
                 anim.CrossFade("Button_Selected", 0.05f, 0, 0.05f);
 
                 try
                 {
-                    ParticleSystem particleSystem = buttonObject.buttonGameObject.GetComponent<ParticleSystem>();
+                    ParticleSystem particleSystem = buttonObject.buttonImage.GetComponent<ParticleSystem>();
                     particleSystem.Stop();
 
 
@@ -998,7 +998,7 @@ public class GameLogic : MonoBehaviour
     {
         foreach(var buttonObj in pressedTiles)
         {
-            Animator anim = buttonObj.buttonGameObject.GetComponent<Animator>();
+            Animator anim = buttonObj.buttonImage.GetComponent<Animator>();
             anim.CrossFade("Battery_idle", 0.05f, 0, 0.05f);
         }
     }
@@ -1108,11 +1108,11 @@ public class GameLogic : MonoBehaviour
         // and the share text.
         levelScore += pointsToGive;
         
-        StartCoroutine(ShotScoreLableObject(pointsToGive.ToString()));
+        StartCoroutine(ShowScoreLabelObject(pointsToGive.ToString()));
         SetupInterface();
     }
 
-    IEnumerator ShotScoreLableObject(string ScoreToShow)
+    IEnumerator ShowScoreLabelObject(string ScoreToShow)
     {
         GameObject copy = Instantiate(scoreLabelPrefab, new Vector3(0f, 0f, 0f), Quaternion.identity);
         copy.GetComponent<Text>().text = ScoreToShow;
@@ -1188,7 +1188,7 @@ public class GameLogic : MonoBehaviour
         public int BonusScoreValue { get; set; }
         public int BonusTriesValue { get; set; }
 
-        public Image buttonGameObject { get; set; }
+        public Image buttonImage { get; set; }
 
     }
 }

@@ -38,7 +38,7 @@ public class PlayerProgress
         Recreate();
     }
 
-    public int GetHigherstScoreForThisLevel()
+    public int GetHighestScoreForThisLevel()
     {
         int score = 0;
         // Level n uses slot n-1, so currentLevel must be 1 to 60; a missing array or slot is reset
@@ -54,7 +54,7 @@ public class PlayerProgress
         return score;
     }
 
-    public int GetHigherstScoreForPreviousLevel()
+    public int GetHighestScoreForPreviousLevel()
     {
         // Needs currentLevel of at least 2; on level 1 the index is -1.
         return allLevelScore[currentLevel - 2].HighScore;

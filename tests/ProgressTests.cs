@@ -46,15 +46,15 @@ public class ProgressTests : HostTest
         PlayerProgress progress = new PlayerProgress { currentLevel = 3 };
         progress.UpdateLevelHighScore(50);
         Assert.Equal(50, progress.allLevelScore[2].HighScore);
-        Assert.Equal(50, progress.GetHigherstScoreForThisLevel());
+        Assert.Equal(50, progress.GetHighestScoreForThisLevel());
 
         progress.currentLevel = 4;
-        Assert.Equal(0, progress.GetHigherstScoreForThisLevel());
-        Assert.Equal(50, progress.GetHigherstScoreForPreviousLevel());
+        Assert.Equal(0, progress.GetHighestScoreForThisLevel());
+        Assert.Equal(50, progress.GetHighestScoreForPreviousLevel());
 
         // A missing slot starts all the level bests afresh.
         progress.allLevelScore[3] = null;
-        Assert.Equal(0, progress.GetHigherstScoreForThisLevel());
+        Assert.Equal(0, progress.GetHighestScoreForThisLevel());
         Assert.Equal(0, progress.allLevelScore[2].HighScore);
         Assert.Equal(60, progress.allLevelScore.Length);
     }
