@@ -207,29 +207,17 @@ public class GameLogic : MonoBehaviour
 
     int GetBonusTileScoreAmount()
     {
-        int returnValue = 0;
-
         Random rnd = new Random();
         // Next(10, 51) returns 10..50, and the level term is added on top. At level 45 with
         // complexity 2, the result is 100..140.
-        int genScore = rnd.Next(10, 51) + (ComplexityLevel * CurrentLevel);
-
-        returnValue = genScore;
-
-        return returnValue;
+        return rnd.Next(10, 51) + (ComplexityLevel * CurrentLevel);
     }
 
     int GetBonusTryAmount()
     {
-        int returnValue = 0;
-
         Random rnd = new Random();
         // Next(1, 10) returns 1..9, so the bonus is 2..10 tries at complexity 1.
-        int genTries = rnd.Next(1, 10) + ComplexityLevel;
-
-        returnValue = genTries;
-
-        return returnValue;
+        return rnd.Next(1, 10) + ComplexityLevel;
     }
 
     void SetupInterface()
@@ -724,10 +712,7 @@ public class GameLogic : MonoBehaviour
         if (TryAmountValue == 0 || interfaceLocked)
             return;
 
-        var TileObject = from e in soundBank
-                         select e;
-
-        var buttonObject = (from e in TileObject
+        var buttonObject = (from e in soundBank
                             where e.TileGameObjectName == ButtonName
                             select e).SingleOrDefault();
 
@@ -1045,11 +1030,6 @@ public class GameLogic : MonoBehaviour
                 {
                     ScoreText.text = "Failed to complete video";
                 }
-
-                if (ScoreText.name == "BonusPointsHeader")
-                {
-                    ScoreText.text = "Failed to complete video";
-                }
             }
         }
     }
@@ -1162,7 +1142,7 @@ public class GameLogic : MonoBehaviour
 
     public void OnPointerDownDelegate(PointerEventData data)
     {
-        Debug.Log("OnPointerDownDelegate called." + data.pointerEnter.tag.ToString());
+        Debug.Log("OnPointerDownDelegate called." + data.pointerEnter.tag);
 
         Debug.Log(data.pointerEnter.gameObject.name);
         // The name of the object under the pointer is used as the tile name, so it has to equal

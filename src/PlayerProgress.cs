@@ -79,7 +79,7 @@ public class PlayerProgress
     {
         allLevelScore = new GameLevelScore[60];
 
-        for (int i = 0; i < 60; i++)
+        for (int i = 0; i < allLevelScore.Length; i++)
         {
             GameLevelScore gameLevelScore = new GameLevelScore();
             gameLevelScore.HighScore = 0;
